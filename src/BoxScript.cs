@@ -53,6 +53,7 @@ public class BoxScript : TriggerObject
 
     void OnTriggerEnter2D(Collider2D collision)
     {
+        EnterEvent(collision);
         if (electricity && collision.gameObject.tag == "Player")
         {
             GlitchEffect.intensity = 1;

@@ -174,6 +174,7 @@ public class DeliveryHandlerCoop : DeliveryHandler
             // The reward is added to the number parsed from the Money text, so that text must
             // always hold a plain integer.
             this.Effector1.Money.text = (CurrentTask1.Money + int.Parse(Effector1.Money.text)).ToString();
+            this.Effector1.money += CurrentTask1.Money;
             GameObject.Instantiate(Effector1.MoneyEffector).transform.position = this.Player1.position;
             this.Effector1.Sounder.PlayOneShot(Effector1.GetMoney);
             this.CurrentTask1.From.Disable = false;
@@ -199,6 +200,7 @@ public class DeliveryHandlerCoop : DeliveryHandler
         {
             Sign2.gameObject.SetActive(false);
             this.Effector2.Money.text = (CurrentTask2.Money + int.Parse(Effector2.Money.text)).ToString();
+            this.Effector2.money += CurrentTask2.Money;
             GameObject.Instantiate(Effector2.MoneyEffector).transform.position = this.Player2.position;
             this.Effector2.Sounder.PlayOneShot(Effector2.GetMoney);
             this.CurrentTask2.From.Disable = false;
@@ -216,10 +218,12 @@ public class DeliveryHandlerCoop : DeliveryHandler
         if (player == instance.Player1)
         {
             instance.CurrentTask1 = delivery.Task;
+            instance.Sign1.gameObject.SetActive(true);
         }
         else if (player == instance.Player2)
         {
             instance.CurrentTask2 = delivery.Task;
+            instance.Sign2.gameObject.SetActive(true);
         }
     }
 

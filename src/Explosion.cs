@@ -7,8 +7,8 @@ public class Explosion : MonoBehaviour
 
         if (collision.gameObject.GetComponent<Rigidbody2D>() != null)
         {
-            // Force of 500 points from the body toward the explosion centre.
-            collision.gameObject.GetComponent<Rigidbody2D>().AddForce((transform.position - collision.transform.position).normalized * 500f);
+            // Force of 500 points from the explosion centre toward the body, pushing it away.
+            collision.gameObject.GetComponent<Rigidbody2D>().AddForce((collision.transform.position - transform.position).normalized * 500f);
         }
     }
 }

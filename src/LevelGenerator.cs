@@ -69,7 +69,7 @@ public class LevelGenerator : MonoBehaviour
             if (PlayerPrefs.GetInt("Record") >= 300) i = 10;
             if (PlayerPrefs.GetInt("Record") >= 500) i = BuildTemplates.Building.Length;
 
-        Instantiate(BuildTemplates.Building[Random.Range(0, i)], transform.position, Quaternion.identity);
+        Instantiate(BuildTemplates.Building[Random.Range(0, i)], transform.position, Quaternion.identity).GetComponent<Building>().OnBuild();
             // Cleared so later Vision entries spawn nothing until Build exits.
             spawn = false;
         }

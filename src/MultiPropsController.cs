@@ -6,12 +6,10 @@ public class MultiPropsController : PropController
     public int MaxProp;
     public Queue<Rigidbody2D> PropBodys = new Queue<Rigidbody2D>();
     /// <summary>
-    /// This first base call may already grab a prop and replace CurrentProp before lastProp is
-    /// read.
+    /// The held prop is read before the base call grabs the new one and replaces CurrentProp.
     /// </summary>
     protected override bool TakeProp()
     {
-        base.TakeProp();
         // Below MaxProp, the previously held prop is stowed inside the drone so a new one can be
         // held.
         if (PropBodys.Count < MaxProp)

@@ -6,7 +6,7 @@ public class PlayerEffector : MonoBehaviour
     /// <summary>
     /// Score of this player, clamped at zero and mirrored to the Money text on every set.
     /// </summary>
-    private int money;
+    internal int money;
     /// <summary>
     /// Static access goes through the last instance to run Start, so with two effectors only one is
     /// reached.
@@ -148,17 +148,17 @@ public class PlayerEffector : MonoBehaviour
         }
         else
         {
-            // Before time runs out, the winner is the other player, detected through Hands2, which
-            // is active only on a dead drone.
+            // Before time runs out this drone has died, so the other player wins, unless Hands2,
+            // active only on a dead drone, shows the other one died first.
             if (seconds > 0)
             {
                 if (player2.player.Hands2.activeSelf)
                 {
-                    DeathText.text = "Player " + plthat + " wins:\n$" + money;
+                    DeathText.text = "Player " + plthis + " wins:\n$" + money;
                 }
-                if (player.Hands2.activeSelf)
+                else
                 {
-                    DeathText.text = "Player " + plthis + " wins:\n$" + player2.money;
+                    DeathText.text = "Player " + plthat + " wins:\n$" + player2.money;
                 }
             }
             else

@@ -93,6 +93,7 @@ public class TownGenerator : MonoBehaviour
     private Transform BuildBuilding(Vector3 position)
     {
         Transform building = Instantiate(GetBuilding, position, Quaternion.identity, transform);
+        building.GetComponent<Building>().OnBuild();
 
         if (Random.value > 0.5f)
         {
