@@ -71,8 +71,8 @@ public static class Scenes
         camera.gameObject.AddComponent<PostProcessVolume>();
         camera.gameObject.AddComponent<CameraFollow>();
         Box(Make("Vision", camera.transform, 0, 0, true, "Vision"), 17.8f, 10, true);
-        GameObject destroyer = Make("Destroyer", camera.transform);
-        Box(destroyer, 60, 30, true);
+        GameObject destroyer = Make("Destroyer", camera.transform, -12, 0);
+        Box(destroyer, 2, 30, true);
         destroyer.AddComponent<Destroyer>();
         CopterMovement[] drones = Enumerable.Range(0, DroneNames.Length).Select(i => Drone(i, 0, false)).ToArray();
         GameObject[] maps = Enumerable.Range(0, MapNames.Length).Select(Map).ToArray();

@@ -14,15 +14,17 @@ public class DeliveryGiver : MonoBehaviour
         if (!Disable && col.tag == "Player")
         {
             Disable = true;
-            ShowDelivery();
+            ShowDelivery(col.transform);
         }
     }
 
-    private void ShowDelivery()
+    private void ShowDelivery(Transform player)
     {
-        // The parcel spawns at an offset from the giver and is linked to a fresh task both ways.
+        // The parcel spawns at an offset from the giver and is linked to a fresh task both ways,
+        // priced for the player who came for it.
         var instance = Instantiate(DeliveryManager.RandomDeliveryPrefab, transform.position + spawnPoint, Quaternion.identity);
         instance.Task = DeliveryHandler.Handler.GetDeliveryTask();
+        DeliveryHandler.Handler.SetPlayer(instance.Task, player);
         instance.Task.TaskDelivery = instance;
         instance.Task.From = this;
     }

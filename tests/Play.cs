@@ -32,7 +32,12 @@ static class Play
 
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
-    public static void Put(Component c, float x, float y) => c.transform.position = new Vector3(x, y, 0);
+    /// <summary>Moves the object there; the main camera comes along with the player.</summary>
+    public static void Put(Component c, float x, float y)
+    {
+        c.transform.position = new Vector3(x, y, 0);
+        if (c.transform == DeliveryManager.GlobalPlayer) Camera.main.transform.position = new Vector3(x, y + 2, -10);
+    }
 
     /// <summary>A parcel of DeliveryManager's kind (0 plain, 1 boom, 2 electric) worth 100, from the first giver to x 100.</summary>
     public static BoxScript Parcel(int kind, float x, float y)
