@@ -228,7 +228,8 @@ public class DeliveryHandlerCoop : DeliveryHandler
     }
 
     /// <summary>
-    /// Fills in only the target. Money stays 0 until SetPlayer computes it for the carrying player.
+    /// Fills in only the target. Money stays 0 until SetPlayer prices it for the player who comes
+    /// for it, and again for the one who carries it.
     /// </summary>
     public override DeliveryTask GetDeliveryTask()
     {

@@ -93,11 +93,9 @@ namespace UnityEngine
                 i.at += i.rate;
                 Send(i.owner, i.method, null);
             }
-            foreach (var d in doomed.Where(d => d.Value <= time + 1e-7).ToArray())
-            {
-                doomed.Remove(d);
-                Kill(d.Key);
-            }
+            var due = doomed.Where(d => d.Value <= time + 1e-7).ToArray();
+            doomed.RemoveAll(d => d.Value <= time + 1e-7);
+            foreach (var d in due) Kill(d.Key);
             if (nextScene >= 0) Load();
             Compact();
         }
