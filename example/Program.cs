@@ -20,10 +20,20 @@ public static class Program
         for (string line; !Engine.QuitRequested && (line = Console.ReadLine()) != null;) Command(line);
     }
 
-    /// <summary>Registers the scene builders and loads the scene, as the player starts.</summary>
+    /// <summary>
+    /// Registers the scene builders and loads the scene, as the player starts. The game is reached
+    /// through the menu's start button, which only a bought drone unlocks, so a start at the game
+    /// with a saved drone that is not bought opens the menu instead.
+    /// </summary>
     public static void Load(int scene)
     {
         Scenes.Register();
+        int drone = PlayerPrefs.GetInt("CDrone");
+        if (scene == 1 && drone != 0 && PlayerPrefs.GetInt("DroneBuyData" + drone) != 1)
+        {
+            Console.WriteLine("Drone " + drone + " is not bought: the menu opens instead");
+            scene = 0;
+        }
         SceneManager.LoadScene(scene);
         Engine.Frame();
     }

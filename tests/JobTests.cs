@@ -16,7 +16,7 @@ public class JobTests
     [Fact]
     public void StartGame_ActivatesTheSavedMapAndDrone()
     {
-        Play.Scene(1, ("CLevel", 1), ("CDrone", 2));
+        Play.Scene(1, ("CLevel", 1), ("CDrone", 2), ("DroneBuyData2", 1));
         Play.Do("wait 0.1");
         Assert.NotNull(GameObject.Find("Winter"));
         Assert.Null(GameObject.Find("City"));

@@ -63,11 +63,11 @@ public class Rules
     [Fact]
     public void AutoTakeDrone_TakesOnTouch_AndMultiTakeStowsInPickupOrder()
     {
-        Play.Scene(1, ("CDrone", 2));
+        Play.Scene(1, ("CDrone", 2), ("DroneBuyData2", 1));
         BoxScript box = Play.Parcel(0, 0.6f, 0.25f);
         Play.Do("wait 0.1");
         Assert.Same(box.GetComponent<Rigidbody2D>(), Play.Find<PropController>("Magnet").CurrentProp);
-        Play.Scene(1, ("CDrone", 3));
+        Play.Scene(1, ("CDrone", 3), ("DroneBuyData3", 1));
         MultiPropsController drone = Play.Find<MultiPropsController>("Stacker");
         Rigidbody2D first = Play.Parcel(0, 0.6f, 0.25f).GetComponent<Rigidbody2D>();
         Play.Do("wait 0.1");
@@ -143,7 +143,7 @@ public class Rules
 
     static Vector2 Flight(int drone, string weather, float x, float y)
     {
-        Play.Scene(1, ("CDrone", drone));
+        Play.Scene(1, ("CDrone", drone), ("DroneBuyData" + drone, 1));
         Play.Do("wait 0.1");
         Rigidbody2D body = DeliveryManager.GlobalPlayer.GetComponent<Rigidbody2D>();
         Play.Put(body, x, y);
