@@ -12,8 +12,8 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    public const int ParcelLayer = 8;
-    public static readonly string[] DroneNames = { "Swift", "Raincoat", "Magnet", "Stacker", "Blaze" };
+    const int ParcelLayer = 8;
+    static readonly string[] DroneNames = { "Swift", "Raincoat", "Magnet", "Stacker", "Blaze" };
     static readonly float[][] DroneStats = { new[] { 100f, 10, 40, 40 }, new[] { 120f, 12, 45, 45 }, new[] { 100f, 10, 40, 40 }, new[] { 150f, 15, 35, 50 }, new[] { 130f, 20, 55, 50 } };
     static readonly string[] MapNames = { "City", "Winter", "Desert" };
     static readonly string[] Weathers = { "rain", "snow", "wind" };

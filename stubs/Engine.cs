@@ -417,7 +417,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; } = Engine.FrameTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
-        public static float time => (float)Engine.time;
     }
 
     public static class Input
