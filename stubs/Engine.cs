@@ -74,7 +74,6 @@ namespace UnityEngine
             pending = new HashSet<string>();
             double dt = FrameTime * Time.timeScale;
             time += dt;
-            StartAll();
             for (fixedTime += dt; fixedTime >= Time.fixedDeltaTime - 1e-9; fixedTime -= Time.fixedDeltaTime)
             {
                 Time.deltaTime = Time.fixedDeltaTime;
