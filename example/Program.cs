@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -88,7 +89,9 @@ public static class Program
             Image image = g.GetComponent<Image>();
             SpriteRenderer sprite = g.GetComponent<SpriteRenderer>();
             if (text == null && mesh == null && image == null && sprite == null && g.GetComponent<Rigidbody2D>() == null) continue;
-            string what = text != null ? text.text : mesh != null ? mesh.text : image != null ? image.sprite?.name : sprite?.sprite?.name;
+            GlitchEffect glitch = g.GetComponent<GlitchEffect>();
+            string what = text != null ? text.text : mesh != null ? mesh.text : image != null ? image.sprite?.name
+                : glitch != null ? $"{g.GetComponent<PostProcessVolume>()?.profile?.name} glitch {glitch.intensity:0.00}".TrimStart() : sprite?.sprite?.name;
             Vector3 p = g.transform.position;
             Console.WriteLine($"{g.name} ({p.x:0.00}, {p.y:0.00}) {what?.Replace("\n", "\\n")}");
         }

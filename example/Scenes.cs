@@ -33,9 +33,12 @@ public static class Scenes
 
     static void Menu()
     {
-        GameObject steam = Make("Steam");
-        steam.AddComponent<SteamManager>();
-        steam.AddComponent<SteamStatsAndAchievements>();
+        if (!SteamManager.Initialized)
+        {
+            GameObject steam = Make("Steam");
+            steam.AddComponent<SteamManager>();
+            steam.AddComponent<SteamStatsAndAchievements>();
+        }
         Make("Localization").AddComponent<LocalizationManager>();
         Label("Title", null).gameObject.AddComponent<LocalizedText>().key = "Title";
         GameObject shopTitle = Make("ShopTitle");
@@ -172,7 +175,7 @@ public static class Scenes
         GameObject map = Make(MapNames[m], null, 0, 0, false);
         for (int k = 0; k < 60; k++)
         {
-            GameObject slot = Make("Slot", map.transform, 8 + 10 * k, 0);
+            GameObject slot = Make("Slot", map.transform, 9 + 10 * k, 0);
             Box(slot, 1, 0.5f, true);
             slot.AddComponent<LevelGenerator>();
         }
@@ -188,9 +191,9 @@ public static class Scenes
         ObstacleSystemDebug weather = Make("Weather", map.transform).AddComponent<ObstacleSystemDebug>();
         weather.Obstacles = Enumerable.Range(0, 9).Select(k => Weather(weather.transform, Weathers[k % 3], false)).ToArray();
         GameObject house = Make("StartBuilding", map.transform);
-        Box(Art(Make("Roof", house.transform, 0, 5), "roof"), 12, 0.5f);
+        Box(Art(Make("Roof", house.transform, 0, 5), "roof"), 7, 0.5f);
         GameObject inside = Make("Build", house.transform, 0, 2.5f, true, "Build");
-        Box(inside, 12, 5, true);
+        Box(inside, 7, 5, true);
         Body(inside, RigidbodyType2D.Kinematic);
         Giver(house.transform, 3);
         ChargerAt(house.transform, -3, 0.5f);
@@ -214,6 +217,7 @@ public static class Scenes
         Make("RoofSpot", g.transform, 2, h + 0.5f).AddComponent<Spawner>().Type = "Roof";
         Make("StreetProps", g.transform, 0, 0.5f).AddComponent<PropsSpawner>().street = true;
         Make("RoofProps", g.transform, -2, h + 0.5f).AddComponent<PropsSpawner>().roof = true;
+        Giver(g.transform, 0, h + 0.75f);
         Art(Make("Tile", g.transform, 0, 1.5f), null).AddComponent<Random_Tiles>().tile = i % 2;
         return g;
     }
@@ -350,9 +354,9 @@ public static class Scenes
         follow.Offset = new Vector3(0, 2, -10);
     }
 
-    static void Giver(Transform parent, float x)
+    static void Giver(Transform parent, float x, float y = 0.5f)
     {
-        GameObject giver = Art(Make("Giver", parent, x, 0.5f), "giver");
+        GameObject giver = Art(Make("Giver", parent, x, y), "giver");
         Box(giver, 1, 1, true);
         Set(giver.AddComponent<DeliveryGiver>(), "spawnPoint", new Vector3(0, 0.2f, 0));
     }

@@ -153,7 +153,7 @@ public class DeliveryHandlerCoop : DeliveryHandler
 
     private void Player1Update()
     {
-        if (CurrentTask1 == null)
+        if (CurrentTask1 == null || CurrentTask1.TaskDelivery == null)
         {
             return;
         }
@@ -185,7 +185,7 @@ public class DeliveryHandlerCoop : DeliveryHandler
 
     private void Player2Update()
     {
-        if (CurrentTask2 == null)
+        if (CurrentTask2 == null || CurrentTask2.TaskDelivery == null)
         {
             return;
         }

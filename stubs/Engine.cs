@@ -483,8 +483,15 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        /// <summary>Takes effect at the end of the frame, when the scene's builder runs.</summary>
-        public static void LoadScene(int sceneBuildIndex) => Engine.nextScene = sceneBuildIndex;
+        /// <summary>
+        /// Takes effect at the end of the frame, when the scene's builder runs. An index that no
+        /// builder has is logged as an error, and the current scene stays.
+        /// </summary>
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            if (sceneBuildIndex >= 0 && sceneBuildIndex < Engine.Scenes.Count) Engine.nextScene = sceneBuildIndex;
+            else Console.Error.WriteLine("Scene " + sceneBuildIndex + " couldn't be loaded: it is not in the build");
+        }
         public static Scene GetActiveScene() => GetSceneByBuildIndex(Engine.activeScene);
         public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene { buildIndex = buildIndex };
     }

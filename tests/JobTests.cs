@@ -17,7 +17,8 @@ public class JobTests
     public void StartGame_ActivatesTheSavedMapAndDrone()
     {
         Play.Scene(1, ("CLevel", 1), ("CDrone", 2), ("DroneBuyData2", 1));
-        Play.Do("wait 0.1");
+        Play.Do("wait 0.1", "show");
+        Assert.Matches(@"Main Camera \(0\.\d\d, 2\.\d\d\) Winter glitch 0\.00", Play.Log.ToString());
         Assert.NotNull(GameObject.Find("Winter"));
         Assert.Null(GameObject.Find("City"));
         Assert.Null(GameObject.Find("Swift"));
@@ -75,6 +76,10 @@ public class JobTests
         Assert.Equal(Mathf.RoundToInt(Mathf.Abs(box.Task.Target.x - drone.position.x)) * 2, box.Task.Money);
         Play.Do("Horizontal -1", "wait 1.5", "Horizontal 1", "wait 1.5");
         Assert.Single(Parcels());
+        DeliveryGiver roof = Engine.Objects.Select(g => g.GetComponent<DeliveryGiver>()).Single(g => g != null && g != giver && g.gameObject.activeInHierarchy);
+        Play.Put(drone, roof.transform.position.x, roof.transform.position.y);
+        Play.Do("wait 0.1");
+        Assert.Equal(2, Parcels().Length);
     }
 
     [Fact]
@@ -181,7 +186,7 @@ public class JobTests
     public void Town_BuildsAheadWithPostboxesAndDropsWhatIsBehind()
     {
         Play.Scene(1);
-        GameObject sky = Engine.Objects.First(g => g.name == "Sky" && g.transform.position.x == 0), inside = GameObject.Find("Build");
+        GameObject sky = Engine.Objects.First(g => g.name == "Sky" && g.transform.position.x == 0), inside = GameObject.Find("Build"), giver = GameObject.Find("Giver");
         Play.Do("wait 0.2");
         for (int x = 0; x < 25; x++)
         {
@@ -189,10 +194,11 @@ public class JobTests
             Engine.Frame();
         }
         Play.Do("wait 0.2");
-        Building built = Engine.Objects.Select(g => g.GetComponent<Building>()).Single(b => b != null && b.transform.position.x == 18);
+        Building built = Engine.Objects.Select(g => g.GetComponent<Building>()).Single(b => b != null && b.transform.position.x == 19);
         Assert.NotNull(built.PostSpots[0].GetChild(0).GetComponent<DeliveryPost>());
+        Assert.NotNull(built.transform.GetChild(7).GetComponent<DeliveryGiver>());
         Assert.True(sky == null);
-        Assert.Null(GameObject.Find("Giver"));
+        Assert.True(giver == null);
         Assert.True(inside != null);
         Play.Scene(2);
         Play.Put(Play.Find<Transform>("Swift"), 80, 0.3f);
@@ -289,6 +295,11 @@ public class JobTests
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Play.Do("click Play NextLevel", "wait 0.1");
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Program.Command("click LevelManager LoadLevel 5");
+        Engine.Frame();
+        Assert.NotNull(GameObject.Find("Swift"));
+        Assert.Contains("Scene 5 couldn't be loaded", Play.Errors.ToString());
+        Play.Errors.GetStringBuilder().Clear();
         Play.Do("click LevelManager LoadLevel 0", "wait 0.1", "click Play Quit");
         Assert.True(Engine.QuitRequested);
     }
@@ -354,7 +365,7 @@ public class JobTests
     {
         Play.Scene(2);
         CopterMovement drone1 = Play.Find<CopterMovement>("Swift"), drone2 = Play.Find<CopterMovement>("Raincoat");
-        Play.Do("wait 0.3", "Horizontal2 1", "wait 0.5", "Horizontal2 0");
+        Play.Do("wait 0.3", "Horizontal 1", "Horizontal2 1", "wait 0.5", "Horizontal 0", "Horizontal2 0");
         Assert.True(drone2.transform.position.x > 1.2f);
         Play.Put(drone2, 5, 0.3f);
         Play.Do("wait 0.5", "Jump2", "wait 0.1");
@@ -390,11 +401,12 @@ public class JobTests
     public void Steam_UnlocksTheBoughtDroneAchievementOnceAndStoresTheCounters()
     {
         Play.Scene(0, ("Money", 100));
-        Play.Do("wait 0.1", "click Menu NextCopter 1", "click Menu BuyDrone", "wait 1");
+        Play.Do("wait 0.1", "click Menu NextCopter 1", "click Menu BuyDrone", "wait 1", "click Play NextLevel", "wait 0.1", "click LevelManager MainMenu", "wait 0.1");
         Assert.True(SteamUserStats.GetAchievement("ACH_UNLOCK_ONE_DRONE", out bool unlocked) && unlocked);
         SteamUserStats.GetStat("UnlockedDrone", out int drones);
         Assert.Equal(1, drones);
         Assert.Contains("Achievement 'ACH_UNLOCK_ONE_DRONE' unlocked!", Play.Log.ToString());
         Assert.Single(Regex.Matches(Play.Log.ToString(), "ACH_UNLOCK_ONE_DRONETrue"));
+        Assert.Single(Regex.Matches(Play.Log.ToString(), "Received stats and achievements from Steam"));
     }
 }

@@ -160,7 +160,7 @@ public class Rules
         Assert.True(Flight(0, "rain", -20, 20).y < calm.y);
         Assert.True(Flight(0, "snow", -20, 20).x < calm.x);
         Assert.True(Flight(0, "wind", -20, 20).x < calm.x);
-        Assert.Equal(Flight(0, null, 0, 3), Flight(0, "wind", 0, 3));
+        Assert.Equal(Flight(0, null, 5, 3), Flight(0, "wind", 5, 3));
         Assert.Equal(Flight(1, null, -20, 20), Flight(1, "rain", -20, 20));
         Assert.True(Flight(1, "snow", -20, 20).x < Flight(1, null, -20, 20).x);
         Assert.Equal(Flight(3, null, -20, 20), Flight(3, "wind", -20, 20));
