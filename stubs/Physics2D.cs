@@ -177,7 +177,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < list.Count && list[j].minX < list[i].maxX; j++)
                 {
                     Contact p = list[i], q = list[j];
-                    if (!Moves(p.body) && !Moves(q.body) || !(p.body is null) && ReferenceEquals(p.body, q.body) || !Overlap(p.collider, q.collider)) continue;
+                    if (!Moves(p.body) && !Moves(q.body) || !(p.body is null) && ReferenceEquals(p.body, q.body) || !Usable(p.collider, out _) || !Usable(q.collider, out _)
+                        || !Overlap(p.collider, q.collider)) continue;
                     if (p.collider.id > q.collider.id) (p, q) = (q, p);
                     long key = (long)p.collider.id << 32 | (uint)q.collider.id;
                     bool fresh = !touching.ContainsKey(key);

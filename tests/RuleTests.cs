@@ -70,11 +70,12 @@ public class Rules
         Play.Scene(1, ("CDrone", 3), ("DroneBuyData3", 1));
         MultiPropsController drone = Play.Find<MultiPropsController>("Stacker");
         Rigidbody2D first = Play.Parcel(0, 0.6f, 0.25f).GetComponent<Rigidbody2D>();
-        Play.Do("wait 0.1");
+        Play.Do("wait 0.1", "Vertical 1", "wait 1");
         Vector3 claws = drone.transform.position + Vector3.down / 2;
-        Rigidbody2D second = Play.Parcel(0, claws.x, claws.y).GetComponent<Rigidbody2D>();
+        Rigidbody2D second = Play.Parcel(0, claws.x - 0.3f, claws.y).GetComponent<Rigidbody2D>();
         Play.Do("wait 0.1");
         Assert.Same(second, drone.CurrentProp);
+        Assert.True(second.simulated);
         Assert.False(first.simulated);
         Assert.Same(drone.transform, first.transform.parent);
         Play.Do("Jump", "wait 0.1");
