@@ -64,9 +64,16 @@ public class PlayerEffector : MonoBehaviour
             player = DeliveryManager.GlobalPlayer.GetComponent<CopterMovement>();
         }
 
-        // When the global player changes, this effector follows it, but the battery and health
-        // listeners stay on the old drone.
-        DeliveryManager.PlayerChangeEvent.AddListener((value) => player = value);
+        // When the global player changes, this effector follows it, and the battery and health
+        // listeners move from the old drone to the new one.
+        DeliveryManager.PlayerChangeEvent.AddListener((value) =>
+        {
+            player.BatteryChangeEvent.RemoveListener(OnBatteryChange);
+            player.HeathChangeEvent.RemoveListener(OnHeathChange);
+            player = value;
+            player.BatteryChangeEvent.AddListener(OnBatteryChange);
+            player.HeathChangeEvent.AddListener(OnHeathChange);
+        });
 
         player.BatteryChangeEvent.AddListener(OnBatteryChange);
         player.HeathChangeEvent.AddListener(OnHeathChange);

@@ -51,6 +51,7 @@ public class Soket : TriggerObject
             {
                 BrokeConnection(copters[i].GetComponent<CopterMovement>());
                 copters.Remove(copters[i]);
+                i--;
             }
         }
     }

@@ -179,7 +179,7 @@ class SteamStatsAndAchievements : MonoBehaviour
                     if (s_UpgradesCount > 0) UnlockAchievement(ach);
                     break;
                 case Achievement.ACH_ALL_IN_ONE:
-                    if(s_DroneUnlocked > 5 && 
+                    if(s_DroneUnlocked > 4 && 
                         s_UpgradesCount > 0 && 
                         s_DeserdMapUnlocked > 0 && 
                         s_WinterMapUnlocked > 0) UnlockAchievement(ach);
@@ -201,7 +201,7 @@ class SteamStatsAndAchievements : MonoBehaviour
             SteamUserStats.SetStat("EarnedMoney", s_EarnedMoney);
             SteamUserStats.SetStat("UnlockedDrone", s_DroneUnlocked);
             SteamUserStats.SetStat("UnlockedMapWinter", s_WinterMapUnlocked);
-            SteamUserStats.SetStat("UnlockedMapWinter", s_WinterMapUnlocked);
+            SteamUserStats.SetStat("UnlockedMapDesert", s_DeserdMapUnlocked);
             SteamUserStats.SetStat("UpgradesCount", s_UpgradesCount);
 
 
@@ -280,7 +280,7 @@ class SteamStatsAndAchievements : MonoBehaviour
                 SteamUserStats.GetStat("EarnedMoney", out s_EarnedMoney);
                 SteamUserStats.GetStat("UnlockedDrone", out s_DroneUnlocked);
                 SteamUserStats.GetStat("UnlockedMapWinter", out s_WinterMapUnlocked);
-                SteamUserStats.GetStat("UnlockedMapWinter", out s_WinterMapUnlocked);
+                SteamUserStats.GetStat("UnlockedMapDesert", out s_DeserdMapUnlocked);
                 SteamUserStats.GetStat("UpgradesCount", out s_UpgradesCount);
 
 

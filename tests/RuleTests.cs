@@ -55,7 +55,10 @@ public class Rules
     {
         Play.Scene(1);
         Play.Do("wait 0.1");
-        Play.Find<CopterMovement>("Swift").Battery = 0.5f;
+        CopterMovement drone = Object.Instantiate(Play.Find<CopterMovement>("Swift"));
+        DeliveryManager.GlobalPlayer = drone.transform;
+        Play.Do("wait 0.1");
+        drone.Battery = 0.5f;
         Play.Do("wait 1");
         Assert.StartsWith("The Battery is low\nYOUR SCORE: \n$", Play.Find<Text>("DeathText").text);
     }
@@ -220,13 +223,16 @@ public class Rules
         Play.Scene(0);
         Play.Do("wait 0.1");
         SteamStatsAndAchievements.s_DeliveredPacks = 3;
+        SteamStatsAndAchievements.s_DeserdMapUnlocked = 1;
         Play.Do("wait 0.1");
         SteamStatsAndAchievements.s_DeliveredPacks = 7;
+        SteamStatsAndAchievements.s_DeserdMapUnlocked = 0;
         SteamUserStats.results.Enqueue(new UserStatsReceived_t { m_nGameID = 1, m_eResult = EResult.k_EResultOK });
         Play.Do("wait 0.1");
         Assert.Equal(7, SteamStatsAndAchievements.s_DeliveredPacks);
         SteamUserStats.RequestCurrentStats();
         Play.Do("wait 0.1");
         Assert.Equal(3, SteamStatsAndAchievements.s_DeliveredPacks);
+        Assert.Equal(1, SteamStatsAndAchievements.s_DeserdMapUnlocked);
     }
 }
