@@ -46,8 +46,7 @@ public class TownGenerator : MonoBehaviour
             {
                 // Empty slots are spaced evenly around world x = 0. Example: 5 slots at distance
                 // 10 give x = -20, -10, 0, 10, 20.
-                Vector3 distaincetest = Vector3.right * (i - maxBuilding / 2) * distance;
-                town[i] = BuildBuilding(distaincetest);
+                town[i] = BuildBuilding(Vector3.right * (i - maxBuilding / 2) * distance);
             }
         }
 
