@@ -7,19 +7,19 @@ public class Random_Tiles : MonoBehaviour
 
     void Start()
     {
-        BuildInfo i = BuildingManager.BM.Build[tile];
+        BuildInfo info = BuildingManager.BM.Build[tile];
             
             SR = GetComponent<SpriteRenderer>();
-        // With probability i.random the tile takes a variant sprite, otherwise a standard one.
-        if (Random.value < i.random)
+        // With probability info.random the tile takes a variant sprite, otherwise a standard one.
+        if (Random.value < info.random)
         {
-            SR.sprite = i.sprite[Random.Range(0, i.sprite.Length)];
+            SR.sprite = info.sprite[Random.Range(0, info.sprite.Length)];
         }
         else
         {
-            SR.sprite = i.standart[Random.Range(0, i.standart.Length)];
+            SR.sprite = info.standart[Random.Range(0, info.standart.Length)];
         }
-        if(i.flip){
+        if(info.flip){
                         SR.flipX = Random.value < 0.5;
         }
 

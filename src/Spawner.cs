@@ -8,7 +8,7 @@ public class Spawner : MonoBehaviour
 
     void Start()
     {
-        BuildingManager i = BuildingManager.BM;
+        BuildingManager manager = BuildingManager.BM;
 
         if (Type == "Street")
         {
@@ -16,7 +16,7 @@ public class Spawner : MonoBehaviour
             // value*0.5 >= 0.4, so a prop 20% of the time; at 0.3 it is value*2 >= 0.4, so 80%.
             if (Random.value * (GlobalLevel.HardnessLevel + 0.1f) * 5 >= 0.4f)
             {
-                obj = Instantiate(i.StreetObj[Random.Range(0, i.StreetObj.Length)]);
+                obj = Instantiate(manager.StreetObj[Random.Range(0, manager.StreetObj.Length)]);
 
                 if (Random.value > 0.5)
                 {
@@ -26,7 +26,7 @@ public class Spawner : MonoBehaviour
             }
             else
             {
-                obj = Instantiate(i.Charger);
+                obj = Instantiate(manager.Charger);
             }
 
             // Parented to the spawner, so it is destroyed along with it.
@@ -39,7 +39,7 @@ public class Spawner : MonoBehaviour
         {
             if (Random.value * (GlobalLevel.HardnessLevel + 0.1f) * 5 >= 0.4f)
             {
-                obj = Instantiate(i.RoofObj[Random.Range(0, i.RoofObj.Length)]);
+                obj = Instantiate(manager.RoofObj[Random.Range(0, manager.RoofObj.Length)]);
 
                 if (Random.value > 0.5)
                 {
@@ -48,7 +48,7 @@ public class Spawner : MonoBehaviour
             }
             else
             {
-                obj = Instantiate(i.Charger);
+                obj = Instantiate(manager.Charger);
             }
 
             obj.transform.position = transform.position;
