@@ -66,14 +66,14 @@ public class UpgradeContainer
         Upgrade SpeedXUP = new Upgrade() { Tag = "SpeedX", Value = 15 };
         Upgrade SpeedYUP = new Upgrade() { Tag = "SpeedY", Value = 15 };
         Upgrade EnginePlusUP = new Upgrade() { Tag = "EnginePlus", Value = 15 };
-        Upgrade HealtyPlUpUP = new Upgrade() { Tag = "HealtyPlus", Value = 20 };
+        Upgrade HealtyPlusUP = new Upgrade() { Tag = "HealtyPlus", Value = 20 };
         Upgrade BatteryPlusUP = new Upgrade() { Tag = "BatteryPlus", Value = 20 };
         Upgrade ShtrafUP = new Upgrade() { Tag = "Shtraf",  Value = 10 };
 
         upgradeCount.Add(SpeedXUP, 0);
         upgradeCount.Add(SpeedYUP, 0);
         upgradeCount.Add(EnginePlusUP, 0);
-        upgradeCount.Add(HealtyPlUpUP, 0);
+        upgradeCount.Add(HealtyPlusUP, 0);
         upgradeCount.Add(BatteryPlusUP, 0);
         upgradeCount.Add(ShtrafUP, 0);
 
