@@ -35,10 +35,7 @@ public class Soket : TriggerObject
     {
         Debug.Log("Disconnect");
         copter.GetComponent<PropController>().GetSocket(null);
-        copter.GetComponent<CopterMovement>().Charge = false;
-
-        copter = null;
-        
+        copter.Charge = false;
     }
 
     private void FixedUpdate()
