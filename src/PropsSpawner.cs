@@ -18,7 +18,7 @@ public class PropsSpawner : MonoBehaviour
                 obj.transform.parent = gameObject.transform;
                 // Chargers are never mirrored. The match is on the clone name, so renaming the
                 // prefab changes this.
-                if (obj.gameObject.name != "Charger(Clone)")
+                if (obj.name != "Charger(Clone)")
                 {
                     int[] spawnXScale = { -1, 1 };
                     int xScale = spawnXScale[Random.Range(0, spawnXScale.Length)];
@@ -40,7 +40,7 @@ public class PropsSpawner : MonoBehaviour
 
                 GameObject obj = Instantiate(BuildTemplates.StreetProps[Random.Range(0, i)], transform.position, Quaternion.identity);
                 obj.transform.parent = gameObject.transform;
-                if (obj.gameObject.name != "Charger(Clone)")
+                if (obj.name != "Charger(Clone)")
                 {
                     int[] spawnXScale = { -1, 1 };
                     int xScale = spawnXScale[Random.Range(0, spawnXScale.Length)];

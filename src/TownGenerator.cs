@@ -97,11 +97,11 @@ public class TownGenerator : MonoBehaviour
         if (Random.value > 0.5f)
         {
             // Random mirror that replaces the prefab's own scale.
-            building.transform.localScale = new Vector3(1, 1, 1);
+            building.localScale = new Vector3(1, 1, 1);
         }
         else
         {
-            building.transform.localScale = new Vector3(-1, 1, 1);
+            building.localScale = new Vector3(-1, 1, 1);
         }
 
         return building;

@@ -17,7 +17,7 @@ public class Tutorial : MonoBehaviour
     int t;
     void Start()
     {
-        player = DeliveryManager.GlobalPlayer.transform;
+        player = DeliveryManager.GlobalPlayer;
         copter = DeliveryManager.GlobalPlayer.GetComponent<CopterMovement>();
         text.text = LocalizationManager.instance.GetLocalizetedValue("T1");
     }
