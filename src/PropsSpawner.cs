@@ -15,7 +15,7 @@ public class PropsSpawner : MonoBehaviour
             if (roof == true)
             {
                 GameObject obj = Instantiate(BuildTemplates.RoofProps[Random.Range(0, BuildTemplates.RoofProps.Length)], transform.position, Quaternion.identity);
-                obj.transform.parent = gameObject.transform;
+                obj.transform.parent = transform;
                 // Chargers are never mirrored. The match is on the clone name, so renaming the
                 // prefab changes this.
                 if (obj.name != "Charger(Clone)")
@@ -39,7 +39,7 @@ public class PropsSpawner : MonoBehaviour
                 if (PlayerPrefs.GetInt("Record") >= 1000) i = BuildTemplates.StreetProps.Length;
 
                 GameObject obj = Instantiate(BuildTemplates.StreetProps[Random.Range(0, i)], transform.position, Quaternion.identity);
-                obj.transform.parent = gameObject.transform;
+                obj.transform.parent = transform;
                 if (obj.name != "Charger(Clone)")
                 {
                     int[] spawnXScale = { -1, 1 };
